@@ -63,12 +63,17 @@ namespace KSlRptesBD
         #region Inicializa
         /// <summary>
         /// Must run before any other call, since every operation uses the channel created here;
-        /// calling it again replaces the channel without closing the old one.
+        /// calling it again aborts the old channel before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
 
             com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlRptesWCF>(valueA, valueB)).Channel;
             
