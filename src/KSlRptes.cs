@@ -465,8 +465,7 @@ namespace KSlRptesBD
             try
             {
                 var data = (object[])pDataIN;
-                int resultado = com.GenerarRMT(data);
-                return resultado;
+                return com.GenerarRMT(data);
             }
             catch (FaultException e)
             {
@@ -482,7 +481,7 @@ namespace KSlRptesBD
             }
             catch (Exception ex)
             {
-            throw new COMException(ex.GetType().FullName + "  " + ex.Message);
+                throw new COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
