@@ -133,7 +133,7 @@ namespace KSlRptesBD
             object[] p_data;
             // A single scalar parameter is wrapped, e.g. 5 becomes { 5 }, because the contract
             // takes object[].
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 p_data = (object[])Params;
             }
